@@ -146,7 +146,7 @@ static int load(ENTRY *e)
         if (sscanf(line, "%15s %63s %n", kind, guid, &pos) < 2 || !parse_guid(guid, &e[n].guid))
             continue;
         rest = line + pos;
-        e[n].kind = kind[0];
+        e[n].kind = !strcmp(kind, "scheme") ? 'c' : !strcmp(kind, "subgroup") ? 'g' : kind[0];
         e[n].value = e[n].kind == 's' ? (uint32_t)strtoul(rest, &rest, 10) : 0;
         snprintf(e[n].name, sizeof e[n].name, "%s", trim(rest));
         n++;
