@@ -111,6 +111,7 @@ namespace ControlCenterDaemon
                                             , Directory.GetCurrentDirectory()
                                             , IniFileName);
 
+            IsFoundHWDevice = false;
             for (int i = 0; i < max; i++)
             {
                 HWID = GetStringFromProfile("HWID"
@@ -128,8 +129,6 @@ namespace ControlCenterDaemon
                     }
                 }
 
-                // IsFoundHWDevice is never reset here, so once set on this instance the loop exits
-                // at the first pass and the earlier Device_HWID is reported.
                 if (IsFoundHWDevice == true)
                     break;
             }

@@ -62,6 +62,17 @@ namespace ControlCenterDaemon.Tests
         }
 
         [Fact]
+        public void SecondSearchFailsOnceDeviceIsGone()
+        {
+            File.WriteAllText("Camera.ini", "[HWID]\nCamera1=" + CameraHWID + "\n");
+            MySwitchHWFunc hw = new MySwitchHWFunc();
+            Assert.True(hw.FindDeviceWithIni("Camera.ini", "Camera"));
+
+            File.WriteAllLines(WmiFile, new[] { Device(Adapter, @"PCI\VEN_10DE&DEV_1C8D") });
+            Assert.False(hw.FindDeviceWithIni("Camera.ini", "Camera"));
+        }
+
+        [Fact]
         public void IniWithoutPresentDeviceFindsNothing()
         {
             File.WriteAllText("Camera.ini", "[HWID]\nCamera1=USB\\VID_046D&PID_0825\n");
