@@ -13,12 +13,16 @@ namespace ControlCenterDaemon
         /// </summary>
         public static void DisableDevice(Func<string, bool> filter, bool disable)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity");
-            foreach (ManagementObject device in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity"))
+            using (ManagementObjectCollection devices = searcher.Get())
             {
-                if (device["PNPDeviceID"] != null && filter(device["PNPDeviceID"].ToString()))
+                foreach (ManagementObject device in devices)
                 {
-                    device.InvokeMethod(disable ? "Disable" : "Enable", null);
+                    if (device["PNPDeviceID"] != null && filter(device["PNPDeviceID"].ToString()))
+                    {
+                        device.InvokeMethod(disable ? "Disable" : "Enable", null);
+                    }
+                    device.Dispose();
                 }
             }
         }

@@ -14,10 +14,14 @@ namespace ControlCenterDaemon
         /// </summary>
         public static void SetSingleDevice(uint led, uint data)
         {
-            ManagementClass mc = new ManagementClass(@"root\WMI:KeyboardLEDControl");
-            foreach (ManagementObject mObj in mc.GetInstances())
+            using (ManagementClass mc = new ManagementClass(@"root\WMI:KeyboardLEDControl"))
+            using (ManagementObjectCollection instances = mc.GetInstances())
             {
-                mObj.InvokeMethod("SetSingleDevice", new object[] { led, data });
+                foreach (ManagementObject mObj in instances)
+                {
+                    mObj.InvokeMethod("SetSingleDevice", new object[] { led, data });
+                    mObj.Dispose();
+                }
             }
         }
     }

@@ -54,7 +54,7 @@ namespace ControlCenterDaemon
             set
             {
                 input &= 0xF0FFFFFF;
-                input |= (UInt32)(value << 24);
+                input |= (UInt32)((value & 0xF) << 24);
             }
         }
 

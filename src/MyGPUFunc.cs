@@ -50,12 +50,16 @@ namespace ControlCenterDaemon
         public bool FindtheVGADevice(string HWID)
         {
             bool Is = false;
-            ManagementClass mc = new ManagementClass(WMI_Win32_PnPEntity);
-            foreach (ManagementObject mObj in mc.GetInstances())
+            using (ManagementClass mc = new ManagementClass(WMI_Win32_PnPEntity))
+            using (ManagementObjectCollection instances = mc.GetInstances())
             {
-                if (mObj["PNPDeviceID"] != null && mObj["PNPDeviceID"].ToString().Contains(HWID))
+                foreach (ManagementObject mObj in instances)
                 {
-                    Is = true;
+                    if (mObj["PNPDeviceID"] != null && mObj["PNPDeviceID"].ToString().Contains(HWID))
+                    {
+                        Is = true;
+                    }
+                    mObj.Dispose();
                 }
             }
             return Is;

@@ -65,7 +65,7 @@ namespace ControlCenterDaemon
                 friendlyName = stringbulder.ToString();
                 Console.WriteLine("ReadFriendlyName = " + friendlyName);
 
-                // Now lets loop through the power setting sub groups.
+                // Now lets loop through the power settings of the video sub group.
                 uint subGroupIndex = 0;
                 Guid subGroup = Guid.Empty;
                 // One Guid is 16 bytes, which is the output size PowerEnumerate expects.
@@ -75,7 +75,7 @@ namespace ControlCenterDaemon
                 while (PowerEnumerate(IntPtr.Zero,
                                       guid,
                                       ref GUID_VIDEO_SUBGROUP,
-                                      POWER_DATA_ACCESSOR.ACCESS_SUBGROUP,
+                                      POWER_DATA_ACCESSOR.ACCESS_INDIVIDUAL_SETTING,
                                       subGroupIndex,
                                       ref subGroup,
                                       ref groupSize) == ERROR_SUCCESS)
@@ -103,6 +103,8 @@ namespace ControlCenterDaemon
                     StringBuilder buffer = new StringBuilder((int)friendlyNamePowerSettingBufferSize);
                     rval = PowerReadFriendlyName(IntPtr.Zero, guid, powerGuidPtr, SettingGuidPtr, buffer, ref friendlyNamePowerSettingBufferSize);
                     MyDebug.show(buffer.ToString() + " = " + acValue.ToString());
+                    Marshal.FreeHGlobal(powerGuidPtr);
+                    Marshal.FreeHGlobal(SettingGuidPtr);
                     // The index advances only here, so each setting is visited once in order.
                     subGroupIndex++;
                 }
@@ -166,7 +168,7 @@ namespace ControlCenterDaemon
                 friendlyName = stringbulder.ToString();
                 Console.WriteLine("ReadFriendlyName = " + friendlyName);
 
-                // Now lets loop through the power setting sub groups.
+                // Now lets loop through the power settings of the video sub group.
                 uint subGroupIndex = 0;
                 Guid subGroup = Guid.Empty;
                 uint groupSize = System.Convert.ToUInt32(Marshal.SizeOf(typeof(Guid)));
@@ -175,7 +177,7 @@ namespace ControlCenterDaemon
                 while (PowerEnumerate(IntPtr.Zero,
                                       guid,
                                       powerGuidPtr,
-                                      POWER_DATA_ACCESSOR.ACCESS_SUBGROUP,
+                                      POWER_DATA_ACCESSOR.ACCESS_INDIVIDUAL_SETTING,
                                       subGroupIndex,
                                       ref subGroup,
                                       ref groupSize) == ERROR_SUCCESS)
@@ -198,6 +200,8 @@ namespace ControlCenterDaemon
                     StringBuilder buffer = new StringBuilder((int)friendlyNamePowerSettingBufferSize);
                     rval = PowerReadFriendlyName(IntPtr.Zero, guid, powerGuidPtr2, SettingGuidPtr, buffer, ref friendlyNamePowerSettingBufferSize);
                     MyDebug.show(buffer.ToString() + " = " + acValue.ToString());
+                    Marshal.FreeHGlobal(powerGuidPtr2);
+                    Marshal.FreeHGlobal(SettingGuidPtr);
                     subGroupIndex++;
                 }
             }

@@ -37,36 +37,42 @@ namespace ControlCenterDaemon
         public bool FindtheVGADevice(string HWID)
         {
             bool Is = false;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_PnPEntity");
-
-            foreach (ManagementObject device in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_PnPEntity"))
+            using (ManagementObjectCollection devices = searcher.Get())
             {
-                try
+                foreach (ManagementObject device in devices)
                 {
-                    string[] array = (string[])device.GetPropertyValue("HardwareID");
-                    // Some entities report no HardwareID list; skip them rather than fail the
-                    // cast.
-                    if (array == null)
+                    try
                     {
-                        continue;
-                    }
-
-                    foreach (string hardwareID in array)
-                    {
-                        if (hardwareID.Contains(HWID))
+                        string[] array = (string[])device.GetPropertyValue("HardwareID");
+                        // Some entities report no HardwareID list; skip them rather than fail the
+                        // cast.
+                        if (array == null)
                         {
-                            Console.WriteLine(hardwareID);
-                            Is = true;
-                            break;
+                            continue;
+                        }
+
+                        foreach (string hardwareID in array)
+                        {
+                            if (hardwareID.Contains(HWID))
+                            {
+                                Console.WriteLine(hardwareID);
+                                Is = true;
+                                break;
+                            }
                         }
                     }
+                    catch (Exception ex)
+                    {
+                        MyDebug.show(ex.ToString());
+                    }
+                    finally
+                    {
+                        device.Dispose();
+                    }
+                    if (Is)
+                        break;
                 }
-                catch (Exception ex)
-                {
-                    MyDebug.show(ex.ToString());
-                }
-                if (Is)
-                    break;
             }
 
             return Is;
@@ -173,29 +179,33 @@ namespace ControlCenterDaemon
             bool Is = false;
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity");
-                foreach (ManagementObject device in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity"))
+                using (ManagementObjectCollection devices = searcher.Get())
                 {
-                    string[] array = (string[])device.GetPropertyValue("HardwareID");
-
-                    if (array != null)
+                    foreach (ManagementObject device in devices)
                     {
-                        foreach (string hardwareID in array)
+                        string[] array = (string[])device.GetPropertyValue("HardwareID");
+
+                        if (array != null)
                         {
-                            if (hardwareID.Contains(TargetHWID))
+                            foreach (string hardwareID in array)
                             {
-                                Console.WriteLine(String.Format("hardwareID = {0}", hardwareID));
+                                if (hardwareID.Contains(TargetHWID))
+                                {
+                                    Console.WriteLine(String.Format("hardwareID = {0}", hardwareID));
 
-                                Console.WriteLine("Status: " + device["Status"]);
-                                // A null Status throws here; the outer catch then ends the whole
-                                // scan and returns the result so far.
-                                if (device["Status"].ToString() != "OK")
+                                    Console.WriteLine("Status: " + device["Status"]);
+                                    // A null Status throws here; the outer catch then ends the whole
+                                    // scan and returns the result so far.
+                                    if (device["Status"].ToString() != "OK")
+                                        break;
+
+                                    Is = true;
                                     break;
-
-                                Is = true;
-                                break;
+                                }
                             }
                         }
+                        device.Dispose();
                     }
                 }
             }

@@ -21,7 +21,7 @@ typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 #define ERROR_INVALID_PARAMETER 87
 #define ERROR_MORE_DATA 234
 #define ERROR_NO_MORE_ITEMS 259
-#define ACCESS_SUBGROUP 17
+#define ACCESS_INDIVIDUAL_SETTING 18
 #define REG_DWORD 4
 
 static void to_utf8(const WCHAR *w, char *out, size_t n)
@@ -209,18 +209,18 @@ uint32_t PowerReadFriendlyName(void *root, const GUID *scheme, const GUID *subgr
     return answer(name, 2 * (to_utf16(e[i].name, name, 128) + 1), buffer, size);
 }
 
-/* With ACCESS_SUBGROUP, the index-th subgroup of the scheme; the subgroup passed is ignored. */
+/* With ACCESS_INDIVIDUAL_SETTING, the index-th setting in that subgroup of the scheme. */
 uint32_t PowerEnumerate(void *root, const GUID *scheme, const GUID *subgroup, uint32_t flags,
                         uint32_t index, uint8_t *buffer, uint32_t *size)
 {
     ENTRY e[MAX_ENTRIES];
-    int n = load(e), i = lookup(e, n, scheme, NULL, NULL);
-    if (flags != ACCESS_SUBGROUP)
+    int n = load(e), i = lookup(e, n, scheme, subgroup, NULL);
+    if (flags != ACCESS_INDIVIDUAL_SETTING || !subgroup)
         return ERROR_INVALID_PARAMETER;
     if (i < 0)
         return ERROR_FILE_NOT_FOUND;
     do {
-        if ((i = find(e, n, i + 1, "c", 'g', NULL)) < 0)
+        if ((i = find(e, n, i + 1, "cg", 's', NULL)) < 0)
             return ERROR_NO_MORE_ITEMS;
     } while (index-- > 0);
     return answer(&e[i].guid, sizeof(GUID), buffer, size);

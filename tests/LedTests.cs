@@ -19,6 +19,8 @@ namespace ControlCenterDaemon.Tests
             led.color = Color.FromArgb(0x10, 0x20, 0x30);
             Assert.Equal(0x3A102030u, led.input);
             Assert.Equal("3a102030", led.str_format);
+            led.brightness = 0x45;
+            Assert.Equal(0x35102030u, led.input);
 
             led.str_format = "a0000ff";
             Assert.Equal(0x0A0000FFu, led.input);

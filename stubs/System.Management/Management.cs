@@ -3,7 +3,7 @@
 // Name=Value properties, all separated by tabs; Name[]=a;b is a string array. It stands for the
 // Plug and Play devices (Win32_PnPEntity, whose Disable and Enable set Status) and the keyboard's
 // LED controller (whose SetSingleDevice keeps each zone's value as ZoneN). A method call writes
-// the file back.
+// the file back. Nothing here holds a handle, so Dispose releases nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,8 +12,10 @@ using System.Linq;
 
 namespace System.Management
 {
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
+        public void Dispose() { }
+
         internal string ClassName;
         internal Dictionary<string, object> Properties = new Dictionary<string, object>();
         internal List<ManagementObject> Store;
@@ -42,8 +44,10 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
+        public void Dispose() { }
+
         readonly List<ManagementObject> objects;
 
         internal ManagementObjectCollection(string className)
@@ -57,8 +61,10 @@ namespace System.Management
         }
     }
 
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
+        public void Dispose() { }
+
         readonly string className;
 
         /// <summary>The path may name a namespace before a colon, as root\WMI:ClassName.</summary>
@@ -73,8 +79,10 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
+        public void Dispose() { }
+
         readonly string className;
 
         /// <summary>Takes "SELECT * FROM ClassName"; a WHERE clause is not read.</summary>
