@@ -14,8 +14,6 @@ namespace System.Management
 {
     public class ManagementObject : IDisposable
     {
-        public void Dispose() { }
-
         internal string ClassName;
         internal Dictionary<string, object> Properties = new Dictionary<string, object>();
         internal List<ManagementObject> Store;
@@ -42,12 +40,12 @@ namespace System.Management
             WmiFile.Write(Store);
             return 0u;
         }
+
+        public void Dispose() { }
     }
 
     public class ManagementObjectCollection : IEnumerable, IDisposable
     {
-        public void Dispose() { }
-
         readonly List<ManagementObject> objects;
 
         internal ManagementObjectCollection(string className)
@@ -59,12 +57,12 @@ namespace System.Management
         {
             return objects.GetEnumerator();
         }
+
+        public void Dispose() { }
     }
 
     public class ManagementClass : IDisposable
     {
-        public void Dispose() { }
-
         readonly string className;
 
         /// <summary>The path may name a namespace before a colon, as root\WMI:ClassName.</summary>
@@ -77,12 +75,12 @@ namespace System.Management
         {
             return new ManagementObjectCollection(className);
         }
+
+        public void Dispose() { }
     }
 
     public class ManagementObjectSearcher : IDisposable
     {
-        public void Dispose() { }
-
         readonly string className;
 
         /// <summary>Takes "SELECT * FROM ClassName"; a WHERE clause is not read.</summary>
@@ -97,6 +95,8 @@ namespace System.Management
         {
             return new ManagementObjectCollection(className);
         }
+
+        public void Dispose() { }
     }
 
     static class WmiFile
