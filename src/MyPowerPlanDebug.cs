@@ -34,27 +34,27 @@ namespace ControlCenterDaemon
                 uint bufferSize = 0;
 
                 // Read the friendly name.
-                System.Text.StringBuilder stringbulder = new StringBuilder();
+                System.Text.StringBuilder stringBuilder = new StringBuilder();
                 // The first call passes size 0 so that the API only reports the size the name
                 // needs.
                 rval = PowerReadFriendlyName(IntPtr.Zero,
                                                 guid,
                                                 IntPtr.Zero,
                                                 IntPtr.Zero,
-                                                stringbulder,
+                                                stringBuilder,
                                                 ref bufferSize);
                 // If buffer was too small, increase its size and try again.
                 if (rval == 234)
                 {
                     // The size comes back in bytes. As a character capacity, it covers at least
                     // the whole name.
-                    stringbulder.Capacity = (int)bufferSize;
+                    stringBuilder.Capacity = (int)bufferSize;
                     
                     rval = PowerReadFriendlyName(IntPtr.Zero,
                                                 guid,
                                                 IntPtr.Zero,
                                                 IntPtr.Zero,
-                                                stringbulder,
+                                                stringBuilder,
                                                 ref bufferSize);
                 }
 
@@ -62,40 +62,40 @@ namespace ControlCenterDaemon
                 {
                     return;
                 }
-                friendlyName = stringbulder.ToString();
+                friendlyName = stringBuilder.ToString();
                 Console.WriteLine("ReadFriendlyName = " + friendlyName);
 
                 // Now lets loop through the power settings of the video sub group.
-                uint subGroupIndex = 0;
-                Guid subGroup = Guid.Empty;
+                uint settingIndex = 0;
+                Guid settingGuid = Guid.Empty;
                 // One Guid is 16 bytes, which is the output size PowerEnumerate expects.
-                uint groupSize = System.Convert.ToUInt32(Marshal.SizeOf(GUID_VIDEO_SUBGROUP));
-                // Each pass puts the next setting GUID under GUID_VIDEO_SUBGROUP into subGroup.
+                uint guidSize = System.Convert.ToUInt32(Marshal.SizeOf(GUID_VIDEO_SUBGROUP));
+                // Each pass puts the next setting GUID under GUID_VIDEO_SUBGROUP into settingGuid.
                 // The first non-success return ends the list.
                 while (PowerEnumerate(IntPtr.Zero,
                                       guid,
                                       ref GUID_VIDEO_SUBGROUP,
                                       POWER_DATA_ACCESSOR.ACCESS_INDIVIDUAL_SETTING,
-                                      subGroupIndex,
-                                      ref subGroup,
-                                      ref groupSize) == ERROR_SUCCESS)
+                                      settingIndex,
+                                      ref settingGuid,
+                                      ref guidSize) == ERROR_SUCCESS)
                 {
                     // Reads the setting's AC value with a 4-byte size, leaving the subgroup out.
                     uint acValueSize = 4;
                     IntPtr acValue = IntPtr.Zero;
-                    int AC_index = 0;
+                    int valueType = 0;
                     rval = PowerReadACValue
                     (
                         IntPtr.Zero, guid, IntPtr.Zero,
-                        ref subGroup, ref AC_index, ref acValue, ref acValueSize
+                        ref settingGuid, ref valueType, ref acValue, ref acValueSize
                     );
 
                     // The name lookup takes the subgroup and setting GUIDs as pointers, so both
                     // are copied into unmanaged memory.
                     var powerGuidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(GUID_VIDEO_SUBGROUP));
                     Marshal.StructureToPtr(GUID_VIDEO_SUBGROUP, powerGuidPtr, false);
-                    var SettingGuidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(subGroup));
-                    Marshal.StructureToPtr(subGroup, SettingGuidPtr, false);
+                    var SettingGuidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(settingGuid));
+                    Marshal.StructureToPtr(settingGuid, SettingGuidPtr, false);
 
                     // Declared inside the loop because the call overwrites the size. This way each
                     // setting starts again at 200.
@@ -106,7 +106,7 @@ namespace ControlCenterDaemon
                     Marshal.FreeHGlobal(powerGuidPtr);
                     Marshal.FreeHGlobal(SettingGuidPtr);
                     // The index advances only here, so each setting is visited once in order.
-                    subGroupIndex++;
+                    settingIndex++;
                 }
             }
             finally
@@ -141,23 +141,23 @@ namespace ControlCenterDaemon
                 uint bufferSize = 0;
 
                 // Read the friendly name.
-                System.Text.StringBuilder stringbulder = new StringBuilder();
+                System.Text.StringBuilder stringBuilder = new StringBuilder();
                 rval = PowerReadFriendlyName(IntPtr.Zero,
                                                 guid,
                                                 IntPtr.Zero,
                                                 IntPtr.Zero,
-                                                stringbulder,
+                                                stringBuilder,
                                                 ref bufferSize);
                 // If buffer was too small, increase its size and try again.
                 if (rval == 234)
                 {
-                    stringbulder.Capacity = (int)bufferSize;
+                    stringBuilder.Capacity = (int)bufferSize;
 
                     rval = PowerReadFriendlyName(IntPtr.Zero,
                                                 guid,
                                                 IntPtr.Zero,
                                                 IntPtr.Zero,
-                                                stringbulder,
+                                                stringBuilder,
                                                 ref bufferSize);
                 }
 
@@ -165,36 +165,36 @@ namespace ControlCenterDaemon
                 {
                     return;
                 }
-                friendlyName = stringbulder.ToString();
+                friendlyName = stringBuilder.ToString();
                 Console.WriteLine("ReadFriendlyName = " + friendlyName);
 
                 // Now lets loop through the power settings of the video sub group.
-                uint subGroupIndex = 0;
-                Guid subGroup = Guid.Empty;
-                uint groupSize = System.Convert.ToUInt32(Marshal.SizeOf(typeof(Guid)));
+                uint settingIndex = 0;
+                Guid settingGuid = Guid.Empty;
+                uint guidSize = System.Convert.ToUInt32(Marshal.SizeOf(typeof(Guid)));
                 // Unlike the first overload, this passes the subgroup as a pointer rather than by
                 // ref.
                 while (PowerEnumerate(IntPtr.Zero,
                                       guid,
                                       powerGuidPtr,
                                       POWER_DATA_ACCESSOR.ACCESS_INDIVIDUAL_SETTING,
-                                      subGroupIndex,
-                                      ref subGroup,
-                                      ref groupSize) == ERROR_SUCCESS)
+                                      settingIndex,
+                                      ref settingGuid,
+                                      ref guidSize) == ERROR_SUCCESS)
                 {
                     uint acValueSize = 4;
                     IntPtr acValue = IntPtr.Zero;
-                    int AC_index = 0;
+                    int valueType = 0;
                     rval = PowerReadACValue
                     (
                         IntPtr.Zero, guid, IntPtr.Zero,
-                        ref subGroup, ref AC_index, ref acValue, ref acValueSize
+                        ref settingGuid, ref valueType, ref acValue, ref acValueSize
                     );
 
                     var powerGuidPtr2 = Marshal.AllocHGlobal(Marshal.SizeOf(GUID_VIDEO_SUBGROUP));
                     Marshal.StructureToPtr(GUID_VIDEO_SUBGROUP, powerGuidPtr2, false);
-                    var SettingGuidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(subGroup));
-                    Marshal.StructureToPtr(subGroup, SettingGuidPtr, false);
+                    var SettingGuidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(settingGuid));
+                    Marshal.StructureToPtr(settingGuid, SettingGuidPtr, false);
 
                     uint friendlyNamePowerSettingBufferSize = 200;
                     StringBuilder buffer = new StringBuilder((int)friendlyNamePowerSettingBufferSize);
@@ -202,7 +202,7 @@ namespace ControlCenterDaemon
                     MyDebug.show(buffer.ToString() + " = " + acValue.ToString());
                     Marshal.FreeHGlobal(powerGuidPtr2);
                     Marshal.FreeHGlobal(SettingGuidPtr);
-                    subGroupIndex++;
+                    settingIndex++;
                 }
             }
             finally
