@@ -49,7 +49,7 @@ namespace ControlCenterDaemon
         /// </summary>
         public bool FindtheVGADevice(string HWID)
         {
-            bool Is = false;
+            bool isFound = false;
             using (ManagementClass mc = new ManagementClass(WMI_Win32_PnPEntity))
             using (ManagementObjectCollection instances = mc.GetInstances())
             {
@@ -57,12 +57,12 @@ namespace ControlCenterDaemon
                 {
                     if (mObj["PNPDeviceID"] != null && mObj["PNPDeviceID"].ToString().Contains(HWID))
                     {
-                        Is = true;
+                        isFound = true;
                     }
                     mObj.Dispose();
                 }
             }
-            return Is;
+            return isFound;
         }
         /// <summary>
         /// HWID must be upper case to match, since only the device name is upper-cased.
@@ -94,7 +94,6 @@ namespace ControlCenterDaemon
         {
             bool isFoundVGA = false;
             int max = 64;
-            string VGAName = string.Empty;
             string VGA_HWID = string.Empty;
             string VGA_Framework = string.Empty;
 

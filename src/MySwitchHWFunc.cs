@@ -36,7 +36,7 @@ namespace ControlCenterDaemon
         /// </summary>
         public bool FindtheVGADevice(string HWID)
         {
-            bool Is = false;
+            bool isFound = false;
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_PnPEntity"))
             using (ManagementObjectCollection devices = searcher.Get())
             {
@@ -57,7 +57,7 @@ namespace ControlCenterDaemon
                             if (hardwareID.Contains(HWID))
                             {
                                 Console.WriteLine(hardwareID);
-                                Is = true;
+                                isFound = true;
                                 break;
                             }
                         }
@@ -70,12 +70,12 @@ namespace ControlCenterDaemon
                     {
                         device.Dispose();
                     }
-                    if (Is)
+                    if (isFound)
                         break;
                 }
             }
 
-            return Is;
+            return isFound;
         }
         /// <summary>
         /// The match upper-cases each device name but not HWID, so HWID must already be upper case
@@ -110,7 +110,6 @@ namespace ControlCenterDaemon
         public bool FindDeviceWithIni(string IniFileName, string IniDeviceName)
         {
             int max = 64;
-            string DeviceName = IniDeviceName;
             string HWID = string.Empty;
 
             string filePath = String.Format(@"{0}\{1}"
@@ -121,7 +120,7 @@ namespace ControlCenterDaemon
             for (int i = 0; i < max; i++)
             {
                 HWID = GetStringFromProfile("HWID"
-                                            , String.Format("{0}{1}", DeviceName, i + 1)
+                                            , String.Format("{0}{1}", IniDeviceName, i + 1)
                                             , "FAIL"
                                             , filePath);
                 // "FAIL" is the sentinel for a missing key, so an ini value of literally FAIL is
@@ -140,13 +139,13 @@ namespace ControlCenterDaemon
             }
             if (IsFoundHWDevice == true)
             {
-                MyDebug.show(String.Format("{0} found", DeviceName));
+                MyDebug.show(String.Format("{0} found", IniDeviceName));
                 MyDebug.show(String.Format("Device_HWID = {0}", Device_HWID));
                 return true;
             }
             else
             {
-                MyDebug.show(String.Format("{0} not found", DeviceName));
+                MyDebug.show(String.Format("{0} not found", IniDeviceName));
                 return false;
             }
         }
@@ -176,7 +175,7 @@ namespace ControlCenterDaemon
         /// </summary>
         public bool CheckCameraDeviceStatus(string TargetHWID)
         {
-            bool Is = false;
+            bool isStatusOK = false;
             try
             {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity"))
@@ -200,7 +199,7 @@ namespace ControlCenterDaemon
                                     if (device["Status"].ToString() != "OK")
                                         break;
 
-                                    Is = true;
+                                    isStatusOK = true;
                                     break;
                                 }
                             }
@@ -214,7 +213,7 @@ namespace ControlCenterDaemon
                 Console.WriteLine("An error occurred: " + ex.Message);
             }
 
-            return Is;
+            return isStatusOK;
         }
     }
 }
