@@ -11,9 +11,9 @@ namespace ControlCenterDaemon
     {
         public UInt32 input;
 
-        public MY_DATA_LED(UInt32 a)
+        public MY_DATA_LED(UInt32 data)
         {
-            input = a;
+            input = data;
 
         }
 
@@ -63,11 +63,9 @@ namespace ControlCenterDaemon
             set {
                 // Only R, G and B are copied. Alpha is dropped, and the mode and brightness are
                 // kept.
-                System.Drawing.Color tmp = new System.Drawing.Color();
-                tmp = value ;
-                this.red = tmp.R;
-                this.green = tmp.G;
-                this.blue = tmp.B;
+                this.red = value.R;
+                this.green = value.G;
+                this.blue = value.B;
             }
         }
 
@@ -108,7 +106,7 @@ namespace ControlCenterDaemon
             set
             {
                 input &= 0xFFFFFF00;
-                input |= (UInt32)(value);
+                input |= value;
             }
         }
     }
@@ -120,7 +118,7 @@ namespace ControlCenterDaemon
     public class MY_DATA_LED_GROUP
     {
         public enum REG_LED_NO { REV = 0, LOGO = 1, TRUNK = 2, LED1 = 3, LED2 = 4, LED3 = 5 };
-        public MY_DATA_LED_GROUP.REG_LED_NO LED_cur_index;
+        public REG_LED_NO LED_cur_index;
         
         /// <summary>
         /// These are ref returns, so a caller's edit changes the stored struct. A plain property
@@ -221,10 +219,9 @@ namespace ControlCenterDaemon
             get { return LED3.brightness; }
             set
             {
-                // The cast keeps the value modulo 256 before it is stored, so 257 becomes 1.
-                LED1.brightness = (byte)value;
-                LED2.brightness = (byte)value;
-                LED3.brightness = (byte)value;
+                LED1.brightness = value;
+                LED2.brightness = value;
+                LED3.brightness = value;
             }
         }
 

@@ -52,7 +52,7 @@ namespace ControlCenterDaemon
     }
     class MyDebug
     {
-        public static void show(string str1)
+        public static void show(string message)
         {
         }
     }
